@@ -304,17 +304,17 @@ namespace KNmPaireBD {
 			}
 			catch(System.ServiceModel.CommunicationException ex)
 			{
-				// Connection failures are returned as 0 with the text in p_txtError instead of
-				// throwing, so InicializaServer can read them without a COMException.
+				// Connection failures are returned as 1, like a failed login, with the text in
+				// p_txtError instead of throwing, so InicializaServer raises them with that text.
 				p_data_out = 0;
 				p_txtError = ex.Message;
-				return 0;
+				return 1;
 			}
 			catch(System.TimeoutException ex)
 			{
 				p_data_out = 0;
 				p_txtError = ex.Message;
-				return 0;
+				return 1;
 			}
 			catch(System.Exception ex)
 			{
@@ -537,8 +537,7 @@ namespace KNmPaireBD {
 			Set_Appserver( g_valueA, g_valueB);
 			int retValue=ProgramLogin( g_data_in, out g_data_out,out g_Txterror);
 			// A return value of 1 is treated as a failed login and raised with the server's error
-			// text. The connection-failure path of ProgramLogin returns 0, so it does not raise
-			// here.
+			// text, or with the connection error when ProgramLogin could not reach the server.
 			if (retValue == 1)
 			{
 				throw new COMException(g_Txterror);
@@ -548,7 +547,9 @@ namespace KNmPaireBD {
 		{
 			g_valueA = valueA; 
 			g_valueB = valueB;
-			// The old channel is replaced without being closed.
+			// The old channel, often faulted by then, is aborted before it is replaced.
+			if (com != null)
+				((System.ServiceModel.IClientChannel)(object)com).Abort();
 			com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmPaireWCF>(valueA, valueB).Channel;
 		}
         

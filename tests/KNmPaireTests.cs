@@ -3,6 +3,7 @@ namespace KNmPaireBD.Tests {
 	using System.Linq;
 	using System.Net;
 	using System.Net.Sockets;
+	using System.Reflection;
 	using System.Runtime.InteropServices;
 	using System.ServiceModel;
 	using Xunit;
@@ -63,6 +64,9 @@ namespace KNmPaireBD.Tests {
 			Assert.Equal(new object[] { "ana" }, datos);
 			Assert.Equal(1, Ingresar("", out datos, out error));
 			Assert.Equal("Usuario o clave vacíos", error);
+			host.Close();
+			Assert.Equal(1, Ingresar("clave", out datos, out error));
+			Assert.NotEmpty(error);
 		}
 
 		[Fact]
@@ -141,8 +145,10 @@ namespace KNmPaireBD.Tests {
 		[Fact]
 		public void ReconectaYRepiteElIngreso() {
 			Ingresar();
+			ICommunicationObject anterior = (ICommunicationObject)typeof(KNmPaire).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kn);
 			Reiniciar();
 			Assert.Equal(DBNull.Value, Escribir("Reconexion", new object[] { 1, "a" }));
+			Assert.Equal(CommunicationState.Closed, anterior.State);
 			Reiniciar();
 			int leidas;
 			Leer("Reconexion", -1, DBNull.Value, out leidas);
