@@ -40,18 +40,16 @@ namespace KNmPaireBD {
 		/// </summary>
 		public object AS_ApplyUpdates(
 			string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData) {
-            object obj;
-            object obj1;
-            object obj2;
+            object resultado;
 			try
 			{
-                obj = com.AS_ApplyUpdates(ProviderName,Delta,MaxErrors, out ErrorCount,ref OwnerData);
+                resultado = com.AS_ApplyUpdates(ProviderName,Delta,MaxErrors, out ErrorCount,ref OwnerData);
                 // A null result is turned into DBNull so the COM caller receives an empty variant
                 // rather than nothing.
-                if (obj == null)
+                if (resultado == null)
 					return DBNull.Value;
 				else
-					return obj;
+					return resultado;
 			}	
 			catch(System.ServiceModel.FaultException ex)
 			{
@@ -62,20 +60,20 @@ namespace KNmPaireBD {
 			catch(System.ServiceModel.CommunicationException)
 			{
 				InicializaServer();
-                obj1 = com.AS_ApplyUpdates(ProviderName,Delta,MaxErrors, out ErrorCount,ref OwnerData);
-                if (obj1 == null)
+                resultado = com.AS_ApplyUpdates(ProviderName,Delta,MaxErrors, out ErrorCount,ref OwnerData);
+                if (resultado == null)
 					return DBNull.Value;
 				else
-					return obj1;
+					return resultado;
 			}
 			catch(System.TimeoutException)
 			{
 				InicializaServer();
-                obj2 = com.AS_ApplyUpdates(ProviderName,Delta,MaxErrors, out ErrorCount,ref OwnerData);
-                if (obj2 == null)
+                resultado = com.AS_ApplyUpdates(ProviderName,Delta,MaxErrors, out ErrorCount,ref OwnerData);
+                if (resultado == null)
 					return DBNull.Value;
 				else
-					return obj2;
+					return resultado;
 			}
 			catch(System.Exception ex)
 			{
@@ -85,9 +83,7 @@ namespace KNmPaireBD {
 		}
 		public object AS_GetRecords(
 			string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData) {
-            object obj3;
-            object obj4;
-            object obj5;
+            object resultado;
             // A null CommandText is sent as an empty string.
             if (string.IsNullOrEmpty(CommandText))
 				CommandText = "";
@@ -109,10 +105,10 @@ namespace KNmPaireBD {
 
 			try
 			{
-                obj3 = com.AS_GetRecords(ProviderName,Count, out RecsOut, Options,CommandText,ref g_par,ref OwnerData);
+                resultado = com.AS_GetRecords(ProviderName,Count, out RecsOut, Options,CommandText,ref g_par,ref OwnerData);
 				// Params is cleared rather than given the array the service returns.
 				Params = "";
-				return obj3;
+				return resultado;
 			}	
 			catch(System.ServiceModel.FaultException ex)
 			{
@@ -121,16 +117,16 @@ namespace KNmPaireBD {
 			catch(System.ServiceModel.CommunicationException)
 			{
 				InicializaServer();
-                obj4 = com.AS_GetRecords(ProviderName,Count, out RecsOut, Options,CommandText,ref g_par,ref OwnerData);
+                resultado = com.AS_GetRecords(ProviderName,Count, out RecsOut, Options,CommandText,ref g_par,ref OwnerData);
 				Params = "";
-				return obj4;
+				return resultado;
 			}
 			catch(System.TimeoutException)
 			{
 				InicializaServer();
-                obj5 = com.AS_GetRecords(ProviderName,Count, out RecsOut, Options,CommandText,ref g_par,ref OwnerData);
+                resultado = com.AS_GetRecords(ProviderName,Count, out RecsOut, Options,CommandText,ref g_par,ref OwnerData);
 				Params = "";
-				return obj5;
+				return resultado;
 			}
 			catch(System.Exception ex)
 			{
@@ -289,13 +285,13 @@ namespace KNmPaireBD {
 			try
 			{
 				g_data_in = p_data_in;
-				object[] a;
-				a = (object[])p_data_in;
-                object[] obj6;
+				object[] arr_data_in;
+				arr_data_in = (object[])p_data_in;
+                object[] arr_data_out;
                 // A non-array input throws inside the try and is reported through the general
                 // catch.
-                int retValue = com.ProgramLogin(a, out obj6, out p_txtError);
-                p_data_out = obj6;
+                int retValue = com.ProgramLogin(arr_data_in, out arr_data_out, out p_txtError);
+                p_data_out = arr_data_out;
 				return retValue;
 			}	
 			catch(System.ServiceModel.FaultException ex)
@@ -338,9 +334,9 @@ namespace KNmPaireBD {
 
 			try
 			{
-                object[] obj7;
-                int retValue = com.Generic(g_pDataIN, out obj7);
-                pDataOUT = obj7;
+                object[] g_pDataOUT;
+                int retValue = com.Generic(g_pDataIN, out g_pDataOUT);
+                pDataOUT = g_pDataOUT;
 				return retValue;
 			}	
 			catch(System.ServiceModel.FaultException ex)
@@ -412,9 +408,9 @@ namespace KNmPaireBD {
 			{
 				object[] g_pArrPrograma;
 				g_pArrPrograma = (object[])pArrPrograma;
-                object[] obj8;
-                com.BuscarPathProgramaArreglo(g_pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out obj8);
-                pDataOUT = obj8;
+                object[] g_pDataOUT;
+                com.BuscarPathProgramaArreglo(g_pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out g_pDataOUT);
+                pDataOUT = g_pDataOUT;
 			}	
 			catch(System.ServiceModel.FaultException ex)
 			{
@@ -463,9 +459,9 @@ namespace KNmPaireBD {
 		public void AsignaEmpresa(object pDataIN) {
 			try
 			{
-				object[] g_pDataInObjectValuesspace;
-				g_pDataInObjectValuesspace = (object[])pDataIN;
-				com.AsignaEmpresa(g_pDataInObjectValuesspace);
+				object[] g_pDataIN;
+				g_pDataIN = (object[])pDataIN;
+				com.AsignaEmpresa(g_pDataIN);
 			}	
 			catch(System.ServiceModel.FaultException ex)
 			{
@@ -492,11 +488,11 @@ namespace KNmPaireBD {
 		public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError) {
 			try
 			{
-                object[] obj9;
+                object[] g_pDataOUT;
                 object[] g_pDataIN;
 				g_pDataIN = (object[])pDataIN;
-				int retValue = com.EjecutarSQL(g_pDataIN, out obj9, out pStError);
-                pDataOUT = obj9;
+				int retValue = com.EjecutarSQL(g_pDataIN, out g_pDataOUT, out pStError);
+                pDataOUT = g_pDataOUT;
 				return retValue;
 			}	
 			catch(System.ServiceModel.FaultException ex)
@@ -506,21 +502,21 @@ namespace KNmPaireBD {
 			catch(System.ServiceModel.CommunicationException)
 			{
 				InicializaServer();
-                object[] obj10;
+                object[] g_pDataOUT;
                 object[] g_pDataIN;
 				g_pDataIN= (object[])pDataIN;
-				int retValue = com.EjecutarSQL(g_pDataIN, out obj10, out pStError);
-				pDataOUT =obj10;
+				int retValue = com.EjecutarSQL(g_pDataIN, out g_pDataOUT, out pStError);
+				pDataOUT =g_pDataOUT;
 				return retValue;
 			}
 			catch(System.TimeoutException)
 			{
 				InicializaServer();
-                object[] obj11;
+                object[] g_pDataOUT;
                 object[] g_pDataIN;
 				g_pDataIN = (object[])pDataIN;
-				int retValue = com.EjecutarSQL(g_pDataIN, out obj11, out pStError);
-				pDataOUT = obj11;
+				int retValue = com.EjecutarSQL(g_pDataIN, out g_pDataOUT, out pStError);
+				pDataOUT = g_pDataOUT;
 				return retValue;
 			}
 			catch(System.Exception ex)
