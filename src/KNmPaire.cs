@@ -95,7 +95,7 @@ namespace KNmPaireBD {
 			object[] g_par;
 			// The contract takes object[], so a single value is wrapped. For example, Params = 5
 			// is sent as { 5 }.
-			if (Params is object[] == true && !(Params == DBNull.Value))
+			if (Params is object[])
 				g_par = (object[])Params;
 			else
 			{
@@ -141,7 +141,7 @@ namespace KNmPaireBD {
 		public object AS_DataRequest(
 			string ProviderName, object Data) {
 			object[] g_data;
-			if (!(Data == DBNull.Value))
+			if (Data != DBNull.Value)
 				g_data = (object[])Data;
 			else
 			{
@@ -435,8 +435,7 @@ namespace KNmPaireBD {
 			{
 				object[] g_pDataIN;
 				g_pDataIN = (object[])pDataIN;
-				int retValue = com.GenerarRMT(g_pDataIN);
-				return retValue;
+				return com.GenerarRMT(g_pDataIN);
 			}	
 			catch(System.ServiceModel.FaultException ex)
 			{
@@ -545,7 +544,7 @@ namespace KNmPaireBD {
 			g_valueB = valueB;
 			// The old channel, often faulted by then, is aborted before it is replaced.
 			if (com != null)
-				((System.ServiceModel.IClientChannel)(object)com).Abort();
+				((System.ServiceModel.IClientChannel)com).Abort();
 			com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmPaireWCF>(valueA, valueB).Channel;
 		}
         
@@ -562,7 +561,7 @@ namespace KNmPaireBD {
 			{
 				// The generated proxy channel also implements IClientChannel, which makes this
 				// cast succeed.
-				System.ServiceModel.IClientChannel channel = (System.ServiceModel.IClientChannel)(object)com;
+				System.ServiceModel.IClientChannel channel = (System.ServiceModel.IClientChannel)com;
 				if (channel.State == System.ServiceModel.CommunicationState.Faulted)
 				{
 					channel.Abort();
